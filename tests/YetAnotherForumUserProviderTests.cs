@@ -17,7 +17,7 @@ namespace BrineRen
             SqlConnection connection = new SqlConnection(Connection);
             connection.Open();
             new SqlCommand("create table yaf_User (Name nvarchar(255), Password nvarchar(32), Email nvarchar(255), Flags int, Joined datetime)", connection).ExecuteNonQuery();
-            SqlCommand cmd = new SqlCommand("insert into yaf_User values (@p0, @p1, @p2, @p3, @p4), (@p5, @p6, @p7, @p8, @p9)", connection);
+            SqlCommand cmd = new SqlCommand("insert into yaf_User values (@p0,@p1,@p2,@p3,@p4),(@p5,@p6,@p7,@p8,@p9)", connection);
             object[] values = { "ann", "5EBE2294ECD0E0F08EAB7690D2A6EE69", "ann@forum", 3, joined, "bob", "", "bob@forum", 1, joined.AddDays(1) };
             for (int i = 0; i < values.Length; i++)
             {
