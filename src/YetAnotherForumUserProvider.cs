@@ -24,7 +24,7 @@ namespace BrineRen
 
         public bool TestAccount(UserInfo user, string password)
         {
-            string storedPassword = FormsAuthentication.HashPasswordForStoringInConfigFile(password.ToString(), "md5");
+            string storedPassword = FormsAuthentication.HashPasswordForStoringInConfigFile(password, "md5");
 
             using (SqlConnection connection = new SqlConnection(connectionString))
             {
